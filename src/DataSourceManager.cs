@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Interop.RemoteCommandManagement;
 using Lornevia.CommonAndInterfaces.Interop.Object;
-using Lornevia.CommonAndInterfaces.Interop.Application;
-using Lornevia.CommonAndInterfaces.Interop.AccessControl;
 
 namespace Lornevia.RemotingServices.RemoteClientMMI
 {

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using Lornevia.ScreenManagement.WindowManager.FormBase;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
-using Lornevia.CommonAndInterfaces.ObjectInterfaces;
 
 namespace Lornevia.RemotingServices.RemoteClientMMI
 {

@@ -8,14 +8,6 @@ using Lornevia.CommonAndInterfaces.Utility;
 
 using Lornevia.CommonAndInterfaces.Interop.RemoteCommandManagement;
 using Lornevia.CommonAndInterfaces.Interop.Object;
-using Lornevia.CommonAndInterfaces.Interop.Application;
-using Lornevia.CommonAndInterfaces.Interop.ClipboardServices;
-using Lornevia.CommonAndInterfaces.Interop.Compatibility;
-using Lornevia.CommonAndInterfaces.Interop.AccessControl;
-using Lornevia.CommonAndInterfaces.Interop.StatusMessage;
-using Lornevia.CommonAndInterfaces.Interop.MmiManagement;
-using Lornevia.CommonAndInterfaces.Interop.ComponentManagement;
-using Lornevia.CommonAndInterfaces.Interop.ParameterManagement;
 
 using System.Diagnostics;
 
