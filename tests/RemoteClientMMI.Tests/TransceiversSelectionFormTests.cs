@@ -1,0 +1,33 @@
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Lornevia.RemotingServices.RemoteClientMMI.Tests
+{
+	public class TransceiversSelectionFormTests
+	{
+		[Fact]
+		public void ListsEveryBeamFormerAndKeepsAnActiveSourcePerType()
+		{
+			using (DialogHost host = new DialogHost(new TransceiversSelectionForm()))
+			{
+				Assert.Equal(new[] { "Alpha", "Bravo", "Charlie", "Delta" }, host.List.Items.Cast<ListViewItem>().Select(i => i.Text));
+				Assert.Equal(new[] { "Delta", "Hull array", "SHH BeamFormer", "127.0.0.21", "delta-host", "no" }, host.List.Items[3].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text));
+
+				host.SelectAndClick(0, "ButtonApply");
+				Assert.Same(host.List.Items[0].Tag, host.ActiveSource("SMS BeamFormer"));
+
+				host.List.Items[3].Selected = true;
+				Assert.Equal("Not set", host.Label("labelName"));
+				host.SelectAndClick(3, "ButtonApply");
+				Assert.Same(host.List.Items[3].Tag, host.ActiveSource("SHH BeamFormer"));
+				Assert.Equal("Delta@delta-host", host.Info("SHH BeamFormer"));
+				Assert.Same(host.List.Items[0].Tag, host.ActiveSource("SMS BeamFormer"));
+				Assert.Equal("Alpha@alpha-host", host.Info("SMS BeamFormer"));
+
+				host.List.Items[0].Selected = true;
+				Assert.Equal("Alpha@alpha-host", host.Label("labelName"));
+			}
+		}
+	}
+}
