@@ -344,7 +344,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
         if (clientBrowseRemotePort != null)
           clientBrowseRemotePort.SetValue(clientRemotePort.ToString());
 
-        Notify("CurrentRemotePort");
+        Notify("ClientRemotePort");
       }
     }
     //-----------------------------------------------------------------
