@@ -25,24 +25,22 @@ namespace Lornevia.RemotingServices.RemoteClientMMI.Example
 		[STAThread]
 		public static int Main(string[] args)
 		{
-			switch (args.Length > 1 ? args[0] : "")
+			switch (args.FirstOrDefault())
 			{
-				case "transceiver":
+				case "transceiver" when args.Length > 1:
 					TransceiverSelectionForm single = new TransceiverSelectionForm();
 					Select(single, args, manager => new[] { single.ApplicationType });
 					return 0;
-				case "transceivers":
+				case "transceivers" when args.Length > 1:
 					Select(new TransceiversSelectionForm(), args, BeamFormerTypes);
 					return 0;
-				case "login":
+				case "login" when args.Length > 1:
 					RemoteUserForm login = new RemoteUserForm(args[1], args.ElementAtOrDefault(2), args.ElementAtOrDefault(3), new HelpManagerStandIn(), args.Length > 4 ? int.Parse(args[4]) : 0);
 					Console.WriteLine(login.ShowDialog() + ": userName=" + login.userName + " password=" + login.password + " autoLogin=" + login.autoLogin);
 					return 0;
-			}
-			if (args.Length > 0 && args[0] == "installation")
-			{
-				Installation(args.Length > 1 ? args[1] : "example/parameters.txt");
-				return 0;
+				case "installation":
+					Installation(args.ElementAtOrDefault(1) ?? "example/parameters.txt");
+					return 0;
 			}
 			Console.WriteLine("usage: transceiver|transceivers <applications file> [application type]");
 			Console.WriteLine("       login <application name> [user name] [password] [auto login 0|1]");

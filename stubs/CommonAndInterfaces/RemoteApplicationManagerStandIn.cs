@@ -155,7 +155,7 @@ namespace Lornevia.StandIns
 					return;
 				}
 				application.IsLoggedIn = loggedIn;
-				ComCall(() => sink.NotifyOperationFinished(id, loggedIn == 1 ? "logged in" : "logged out", 0, application));
+				ComCall(() => sink.NotifyOperationFinished(id, loggedIn == 1 ? " logged in" : " logged out", 0, application));
 			};
 			timer.Start();
 		}
