@@ -185,6 +185,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
           // This goes through the ServerLocalPort setter, which writes the value back to the
           // parameter. Convert.ToInt32 throws FormatException on non-numeric text.
           ServerLocalPort = Convert.ToInt32(args.parameterValue.ToString());
+          Notify("ServerLocalPort");
           break;
       }
     }
