@@ -341,6 +341,8 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 		private void PopulateListView()
 		{
 			listViewTransceivers.Items.Clear();
+			if (remoteApplicationManager == null)
+				return;
 
 			object pval;
 			remoteApplicationManager.EnumApplicatons(out pval);
@@ -355,7 +357,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 				// build new view and fill in only applications of the current type
 				int counterIcons = 0;
 				// Any exception ends the fill early. Rows already added stay, and the error is
-				// swallowed.
+				// traced.
 				foreach (object app in enumUnknown) 
 				{
 					CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication2 ra = app as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication2;
@@ -385,7 +387,10 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 					}
 				}
 			} 
-			catch (Exception) {}
+			catch (Exception ex)
+			{
+				Trace.WriteLine(ex.Message);
+			}
 		}
 
 		private bool IsApplicationRunning(CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication ra) 
@@ -516,6 +521,8 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 			catch (Exception ex) 
 			{
 				Trace.WriteLine(ex.Message);
+				labelStatusInfo.Text += ex.Message;
+				UpdateControlState(false,false);
 			}
 
 		}
@@ -541,6 +548,8 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 			catch (Exception ex) 
 			{
 				Trace.WriteLine(ex.Message);
+				labelStatusInfo.Text += ex.Message;
+				UpdateControlState(false,false);
 			}
 		}
 
@@ -638,7 +647,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 
 				CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication ra = obj as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication;
 				bool loggedIn = false;
-				if ((object)ra == (object)currentSelectedTranseceiver) 
+				if (ra != null && (object)ra == (object)currentSelectedTranseceiver) 
 				{
 					loggedIn = (currentSelectedTranseceiver.IsLoggedIn == 1);
 				}
@@ -650,6 +659,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 			else if(opID == logoutOperationID) 
 			{
 				logoutOperationID = 0;
+				UpdateControlState(false,false);
 			}
 		}
 
@@ -657,6 +667,8 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 		{
 			if (opID == loginOperationID) 
 			{
+				// UpdateListViewEntry returns early when obj is no remote application.
+				UpdateControlState(false,false);
 				UpdateListViewEntry(obj as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication);
 				if (info != null) 
 				{
@@ -666,17 +678,23 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 				
 				// The object and its unique name are both stored. The name lets
 				// UpdateCurrentTransceiver show something when the object cannot be obtained.
-				dataSourceManager.SetActiveDataSourceEx(applicationType, currentSelectedTranseceiver);
-				dataSourceManager.SetActiveDataSourceInfo(applicationType, currentSelectedTranseceiver.UniqueName);
-				CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplicationAccessControl2 ac2 = currentSelectedTranseceiver as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplicationAccessControl2;
-				if(ac2 != null)
+				// Only a successful login of a chosen transceiver is stored; the Log in button
+				// alone chooses none.
+				if (lResult == 0 && currentSelectedTranseceiver != null)
 				{
-					ac2.AutoConnect = 1;
+					dataSourceManager.SetActiveDataSourceEx(applicationType, currentSelectedTranseceiver);
+					dataSourceManager.SetActiveDataSourceInfo(applicationType, currentSelectedTranseceiver.UniqueName);
+					CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplicationAccessControl2 ac2 = currentSelectedTranseceiver as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplicationAccessControl2;
+					if(ac2 != null)
+					{
+						ac2.AutoConnect = 1;
+					}
 				}
 				UpdateCurrentTransceiver();
 			} 
 			else if(opID == logoutOperationID) 
 			{
+				UpdateControlState(false,false);
 				UpdateListViewEntry(obj as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication);
 				logoutOperationID = 0;
 			}
@@ -710,7 +728,12 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 
 		protected override bool AcceptChanges()
 		{
-			if (this.currentSelectedTranseceiver != null) 
+			// No row chosen, or the active source chosen again, changes nothing. A stopped choice is
+			// refused below and keeps the active source.
+			CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication previous = this.currentSelectedTranseceiver;
+			if (this.GetSelectedItem() == null || object.ReferenceEquals(this.GetSelectedItem(), previous))
+				return true;
+			if (this.currentSelectedTranseceiver != null && IsApplicationRunning(this.GetSelectedItem())) 
 			{
 				// Captured before the field is replaced below, so the old source is the one logged
 				// out.
@@ -735,7 +758,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 			}
 			else
 			{
-				currentSelectedTranseceiver = null;
+				currentSelectedTranseceiver = previous;
 				UpdateCurrentTransceiver();
 				MessageBox.Show("The selected transceiver is not running", "Transceiver selection rejected");
 			}

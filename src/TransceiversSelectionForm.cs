@@ -339,8 +339,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
             UpdateCurrentTransceiver();
             UpdateListViewEntry(currentSelectedTranseceiver);
 
-            // When nothing is selected, Apply is enabled only if an active source exists. In that
-            // case AcceptChanges logs it out.
+            // When nothing is selected, Apply is enabled only if an active source exists.
             if (GetSelectedItem() == null)
                 ButtonApply.Enabled = currentSelectedTranseceiver != null;
 
@@ -376,6 +375,8 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
         {
             // Clear
             listViewTransceivers.Items.Clear();
+            if (remoteApplicationManager == null)
+                return;
 
             // Get applications
             Object enumIUnknown;
@@ -434,7 +435,10 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
                     listViewTransceivers.Items.Add(item);
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                Trace.WriteLine(ex.Message);
+            }
         }
 
         // Temp - until correct IF
@@ -570,6 +574,8 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
             catch (Exception ex)
             {
                 Trace.WriteLine(ex.Message);
+                labelStatusInfo.Text += ex.Message;
+                UpdateControlState(false, false);
             }
         }
 
@@ -595,6 +601,8 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
             catch (Exception ex)
             {
                 Trace.WriteLine(ex.Message);
+                labelStatusInfo.Text += ex.Message;
+                UpdateControlState(false, false);
             }
         }
 
@@ -733,7 +741,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
                 // obj was a textsource so this check was extended.
                 var testApp = obj as IRemoteApplication;
                 var isTransceiverLoggedIn = false;
-                if (testApp == currentSelectedTranseceiver)
+                if (testApp != null && testApp == currentSelectedTranseceiver)
                     isTransceiverLoggedIn = currentSelectedTranseceiver.IsLoggedIn == 1;
 
 
@@ -743,6 +751,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
             else if (opID == logoutOperationID)
             {
                 logoutOperationID = 0;
+                UpdateControlState(false, false);
             }
         }
 
@@ -753,8 +762,9 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
         {
             if (opID == loginOperationID)
             {
-                // Controls are re-enabled through UpdateListViewEntry. It returns early when obj
-                // is not an IRemoteApplication.
+                // Controls are re-enabled here, as UpdateListViewEntry returns early when obj is
+                // not an IRemoteApplication.
+                UpdateControlState(false, false);
                 UpdateListViewEntry(obj as IRemoteApplication);
 
                 if (info != null)
@@ -763,18 +773,23 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
                 loginOperationID = 0;
 
                 // The data source becomes active only after the remote application reports that
-                // login has finished, not when OK or Apply is pressed.
-                dataSourceManager.SetActiveDataSourceEx(applicationType, currentSelectedTranseceiver);
-                dataSourceManager.SetActiveDataSourceInfo(applicationType, currentSelectedTranseceiver.UniqueName);
+                // login has succeeded, not when OK or Apply is pressed. The Log in button alone
+                // chooses none.
+                if (lResult == 0 && currentSelectedTranseceiver != null)
+                {
+                    dataSourceManager.SetActiveDataSourceEx(applicationType, currentSelectedTranseceiver);
+                    dataSourceManager.SetActiveDataSourceInfo(applicationType, currentSelectedTranseceiver.UniqueName);
 
-                var accessControl = currentSelectedTranseceiver as IRemoteApplicationAccessControl2;
-                if (accessControl != null)
-                    accessControl.AutoConnect = 1;
+                    var accessControl = currentSelectedTranseceiver as IRemoteApplicationAccessControl2;
+                    if (accessControl != null)
+                        accessControl.AutoConnect = 1;
+                }
 
                 UpdateCurrentTransceiver();
             }
             else if (opID == logoutOperationID)
             {
+                UpdateControlState(false, false);
                 UpdateListViewEntry(obj as IRemoteApplication); 
 
                 logoutOperationID = 0;
@@ -829,7 +844,12 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 
         protected override bool AcceptChanges()
         {
-            if (currentSelectedTranseceiver != null)
+            // No row chosen, or the active source chosen again, changes nothing. A stopped choice
+            // is refused below and keeps the active source.
+            var previous = currentSelectedTranseceiver;
+            if (GetSelectedItem() == null || object.ReferenceEquals(GetSelectedItem(), previous))
+                return true;
+            if (currentSelectedTranseceiver != null && IsApplicationRunning(GetSelectedItem()))
             {
                 var logoutApp = currentSelectedTranseceiver;
 
@@ -845,8 +865,6 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
                 Logout(logoutApp);
             }
 
-            // With no row selected this is null. IsApplicationRunning(null) returns true, so the
-            // login branch is taken.
             currentSelectedTranseceiver = GetSelectedItem();
             if (IsApplicationRunning(currentSelectedTranseceiver))
             {
@@ -857,7 +875,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
             }
             else
             {
-                currentSelectedTranseceiver = null;
+                currentSelectedTranseceiver = previous;
                 UpdateCurrentTransceiver();
                 MessageBox.Show("The selected transceiver is not running",
                                 "Transceiver selection rejected");

@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Lornevia.CommonAndInterfaces.Interop.RemoteCommandManagement;
@@ -22,6 +24,11 @@ namespace Lornevia.RemotingServices.RemoteClientMMI.Tests
 		public readonly Form Form;
 		public readonly RemoteApplicationManagerStandIn Manager;
 		public readonly DataSourceManagerStandIn Sources;
+		/// <summary>
+		/// What was traced while the dialog was open, such as an exception thrown by a callback.
+		/// </summary>
+		public readonly StringWriter Traced = new StringWriter();
+		private readonly TraceListener listener;
 
 		public DialogHost(BaseForm form, string storedInfo = "")
 		{
@@ -32,6 +39,8 @@ namespace Lornevia.RemotingServices.RemoteClientMMI.Tests
 				"Delta;SHH BeamFormer;Hull array;127.0.0.21;delta-host;1",
 				"Foxtrot;Sonar Display;Operator console;127.0.0.31;foxtrot-host;1" });
 			File.WriteAllText(infoFile, storedInfo);
+			listener = new TextWriterTraceListener(Traced);
+			Trace.Listeners.Add(listener);
 			ServiceLocator locator = Program.CreateServices(ApplicationsFile, infoFile);
 			Manager = (RemoteApplicationManagerStandIn)locator.LocateService(typeof(IRemoteApplicationManager));
 			Sources = (DataSourceManagerStandIn)locator.LocateService(typeof(IDataSourceManager2));
@@ -61,6 +70,29 @@ namespace Lornevia.RemotingServices.RemoteClientMMI.Tests
 			List.Items[row].Selected = true;
 			Click(button);
 			Assert.True(Pump(() => !Manager.OperationPending));
+		}
+
+		/// <summary>
+		/// Like SelectAndClick, closing the message box that the click shows; returns its caption.
+		/// </summary>
+		public string SelectAndClickThroughMessageBox(int row, string button)
+		{
+			string caption = null;
+			using (System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 100 })
+			{
+				closer.Tick += (s, e) =>
+				{
+					Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != Form);
+					if (box != null)
+					{
+						caption = box.Text;
+						box.Close();
+					}
+				};
+				closer.Start();
+				SelectAndClick(row, button);
+			}
+			return caption;
 		}
 
 		public object ActiveSource(string type)
@@ -110,6 +142,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI.Tests
 
 		public void Dispose()
 		{
+			Trace.Listeners.Remove(listener);
 			Form.Dispose();
 			File.Delete(ApplicationsFile);
 			File.Delete(infoFile);

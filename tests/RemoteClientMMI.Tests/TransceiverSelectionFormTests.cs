@@ -52,6 +52,13 @@ namespace Lornevia.RemotingServices.RemoteClientMMI.Tests
 				Assert.Equal("Alpha", alphaRow.Text);
 				Assert.Same(host.List.Items[1].Tag, host.ActiveSource(Type));
 				Assert.Equal("Bravo@bravo-host", host.Info(Type));
+
+				// Apply with no row chosen keeps the active source.
+				host.List.SelectedItems.Clear();
+				host.Click("ButtonApply");
+				Assert.True(DialogHost.Pump(() => !host.Manager.OperationPending));
+				Assert.Same(host.List.Items[1].Tag, host.ActiveSource(Type));
+				Assert.Equal(1, ((RemoteApplicationStandIn)host.List.Items[1].Tag).IsLoggedIn);
 			}
 		}
 
@@ -60,24 +67,17 @@ namespace Lornevia.RemotingServices.RemoteClientMMI.Tests
 		{
 			using (DialogHost host = new DialogHost(new TransceiverSelectionForm()))
 			{
-				string caption = null;
-				Timer closer = new Timer { Interval = 100 };
-				closer.Tick += (s, e) =>
-				{
-					Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != host.Form);
-					if (box != null)
-					{
-						caption = box.Text;
-						box.Close();
-					}
-				};
-				closer.Start();
-				host.SelectAndClick(2, "ButtonApply");
-				closer.Dispose();
-				Assert.Equal("Transceiver selection rejected", caption);
+				Assert.Equal("Transceiver selection rejected", host.SelectAndClickThroughMessageBox(2, "ButtonApply"));
 				Assert.Null(host.ActiveSource(Type));
 				Assert.Null(host.Info(Type));
 				Assert.Equal("Not set", host.Label("labelName"));
+
+				// A working active source stays when a stopped one is refused.
+				host.SelectAndClick(0, "ButtonApply");
+				Assert.Equal("Transceiver selection rejected", host.SelectAndClickThroughMessageBox(2, "ButtonApply"));
+				Assert.Same(host.List.Items[0].Tag, host.ActiveSource(Type));
+				Assert.Equal(1, ((RemoteApplicationStandIn)host.List.Items[0].Tag).IsLoggedIn);
+				Assert.Equal("Alpha@alpha-host", host.Label("labelName"));
 			}
 		}
 
@@ -94,6 +94,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI.Tests
 				host.SelectAndClick(0, "buttonLogout");
 				Assert.Equal("no", host.List.Items[0].SubItems[4].Text);
 				Assert.Null(host.ActiveSource(Type));
+				Assert.Equal("", host.Traced.ToString());
 			}
 		}
 

@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
+using Lornevia.StandIns;
 using Xunit;
 
 namespace Lornevia.RemotingServices.RemoteClientMMI.Tests
@@ -27,6 +28,27 @@ namespace Lornevia.RemotingServices.RemoteClientMMI.Tests
 
 				host.List.Items[0].Selected = true;
 				Assert.Equal("Alpha@alpha-host", host.Label("labelName"));
+
+				// Apply with no row chosen, or on a stopped one, keeps the active source.
+				host.List.SelectedItems.Clear();
+				host.Click("ButtonApply");
+				Assert.Equal("Transceiver selection rejected", host.SelectAndClickThroughMessageBox(2, "ButtonApply"));
+				Assert.Same(host.List.Items[0].Tag, host.ActiveSource("SMS BeamFormer"));
+				Assert.Equal(1, ((RemoteApplicationStandIn)host.List.Items[0].Tag).IsLoggedIn);
+			}
+		}
+
+		[Fact]
+		public void LogInAndLogOutActOnTheSelectedRow()
+		{
+			using (DialogHost host = new DialogHost(new TransceiversSelectionForm()))
+			{
+				host.SelectAndClick(0, "buttonLogin");
+				Assert.Equal("yes", host.List.Items[0].SubItems[5].Text);
+				Assert.Equal("", host.Traced.ToString());
+
+				host.SelectAndClick(2, "buttonLogout");
+				Assert.True(DialogHost.Find<Button>(host.Form, "ButtonOk").Enabled);
 			}
 		}
 	}
