@@ -11,11 +11,11 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 	/// Wrapper around the data source manager. Every call does nothing when no manager was given,
 	/// and exceptions are swallowed, so callers never see a COM error.
 	/// </summary>
-	public class DataSourceManager : CommonAndInterfaces.Interop.RemoteCommandManagement.IDataSourceManager2, CommonAndInterfaces.Interop.RemoteCommandManagement.IDataSourceManager, CommonAndInterfaces.ManagedInterfaces.IDataSourceMgr
+	public class DataSourceManager : IDataSourceManager2, IDataSourceManager, CommonAndInterfaces.ManagedInterfaces.IDataSourceMgr
 	{
-		CommonAndInterfaces.Interop.RemoteCommandManagement.IDataSourceManager2 dsm;
+		IDataSourceManager2 dsm;
 
-		public DataSourceManager(CommonAndInterfaces.Interop.RemoteCommandManagement.IDataSourceManager2 dataSourceManager)
+		public DataSourceManager(IDataSourceManager2 dataSourceManager)
 		{
 			dsm = dataSourceManager;
 		}
@@ -96,7 +96,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 			{
 				// The name info needs IDataSourceManager3. Without it, Get returns null and Set
 				// does nothing. UpdateCurrentTransceiver treats null as "Not set".
-				CommonAndInterfaces.Interop.RemoteCommandManagement.IDataSourceManager3 mgr = dsm as CommonAndInterfaces.Interop.RemoteCommandManagement.IDataSourceManager3;
+				IDataSourceManager3 mgr = dsm as IDataSourceManager3;
 				if(mgr != null)
 				{
 					string info;
@@ -119,7 +119,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 				return;
 			try
 			{
-				CommonAndInterfaces.Interop.RemoteCommandManagement.IDataSourceManager3 mgr = dsm as CommonAndInterfaces.Interop.RemoteCommandManagement.IDataSourceManager3;
+				IDataSourceManager3 mgr = dsm as IDataSourceManager3;
 				if(mgr != null)
 				{
 					mgr.SetActiveDataSourceInfo(type, info);

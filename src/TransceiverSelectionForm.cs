@@ -17,13 +17,13 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 	/// Dialog for choosing the active data source among remote applications of one type. It reacts
 	/// to browsing events, async login and logout results, and active-source changes.
 	/// </summary>
-	public class TransceiverSelectionForm : Lornevia.CommonAndInterfaces.Utility.BaseForm, Lornevia.CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplicationObserver2, Lornevia.CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplicationObserver, Lornevia.CommonAndInterfaces.Interop.RemoteCommandManagement.IAsyncOperationSink, Lornevia.CommonAndInterfaces.Interop.RemoteCommandManagement.IDataSourceObserver2, Lornevia.CommonAndInterfaces.Interop.RemoteCommandManagement.IDataSourceObserver
+	public class TransceiverSelectionForm : BaseForm, IRemoteApplicationObserver2, IRemoteApplicationObserver, IAsyncOperationSink, IDataSourceObserver2, IDataSourceObserver
 	{
-		private CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplicationManager remoteApplicationManager;
+		private IRemoteApplicationManager remoteApplicationManager;
 		/// <summary>
 		/// The saved active data source. The list marks it in green with a "* " prefix.
 		/// </summary>
-		private CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication currentSelectedTranseceiver;
+		private IRemoteApplication currentSelectedTranseceiver;
 		private DataSourceManager dataSourceManager;
 
 		/// <summary>
@@ -37,7 +37,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 		/// The row currently selected in the list. Login and the Logout button act on this one, not
 		/// on the active source.
 		/// </summary>
-		private CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication currentRemoteApplication;
+		private IRemoteApplication currentRemoteApplication;
 			
 		// names of application types
 		private static string SmsBeamFormerApplicationType = "SMS BeamFormer";
@@ -280,8 +280,8 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 		protected override void AcquireServices(ServiceLocator locator, object[] parameters) 
 		{ 
 			//remote command management services (server)
-			remoteApplicationManager = locator.LocateService(typeof(CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplicationManager)) as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplicationManager;
-			dataSourceManager = new DataSourceManager(locator.LocateService(typeof(CommonAndInterfaces.Interop.RemoteCommandManagement.IDataSourceManager2)) as CommonAndInterfaces.Interop.RemoteCommandManagement.IDataSourceManager2);
+			remoteApplicationManager = locator.LocateService(typeof(IRemoteApplicationManager)) as IRemoteApplicationManager;
+			dataSourceManager = new DataSourceManager(locator.LocateService(typeof(IDataSourceManager2)) as IDataSourceManager2);
 
 			// Only a string in the third slot overrides the type. Shorter arrays or other types
 			// keep the default.
@@ -290,7 +290,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 			object obj;
 			dataSourceManager.GetActiveDataSourceEx(applicationType, out obj);
 			if (obj != null) 
-				currentSelectedTranseceiver = obj as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication;
+				currentSelectedTranseceiver = obj as IRemoteApplication;
 			
 		}
 
@@ -309,7 +309,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 			// Read again here because the active source can change between AcquireServices and
 			// activation.
 			dataSourceManager.GetActiveDataSourceEx(applicationType, out obj);
-			currentSelectedTranseceiver = obj as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication;
+			currentSelectedTranseceiver = obj as IRemoteApplication;
 			UpdateCurrentTransceiver();
 			UpdateListViewEntry(currentSelectedTranseceiver);
 			// With no row selected, UpdateControlState may not have run, so Apply just follows
@@ -360,7 +360,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 				// traced.
 				foreach (object app in enumUnknown) 
 				{
-					CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication2 ra = app as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication2;
+					IRemoteApplication2 ra = app as IRemoteApplication2;
 					IObjectInfo info = app as IObjectInfo;	
 					
 					if (ra != null && info != null && ra.ApplicationType == applicationType) 
@@ -393,13 +393,13 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 			}
 		}
 
-		private bool IsApplicationRunning(CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication ra) 
+		private bool IsApplicationRunning(IRemoteApplication ra) 
 		{
 			// Objects without IRemoteApplication3 count as running, and so does null, because "as"
 			// on null gives null.
 			bool isRunning = true;
 
-				CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication3  ra3 = ra as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication3 ;
+				IRemoteApplication3 ra3 = ra as IRemoteApplication3;
 				if (ra3 != null) 
 				{
 					isRunning = ra3.IsRunning != 0;
@@ -408,7 +408,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 		}
 
 		// update data in list view and current selector if needed
-		private void UpdateListViewEntry(CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication ra) 
+		private void UpdateListViewEntry(IRemoteApplication ra) 
 		{
 			if (ra == null)
 				return;
@@ -472,8 +472,8 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 		/// <summary>
 		/// Return the currently selected remote application
 		/// </summary>
-		/// <returns>The selected CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication or null</returns>
-		private CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication GetSelectedItem() 
+		/// <returns>The selected IRemoteApplication or null</returns>
+		private IRemoteApplication GetSelectedItem() 
 		{
 			try 
 			{
@@ -486,7 +486,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 					return null;
 				}
 				ListViewItem item = enumerator.Current as ListViewItem;
-				return item.Tag as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication;
+				return item.Tag as IRemoteApplication;
 			} 
 			catch (Exception) 
 			{
@@ -500,7 +500,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 			{
 				// If the row has no access-control interface, nothing happens and the controls
 				// stay as they were.
-				CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplicationAccessControl accessControlLogin = currentRemoteApplication as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplicationAccessControl;
+				IRemoteApplicationAccessControl accessControlLogin = currentRemoteApplication as IRemoteApplicationAccessControl;
 				if (accessControlLogin != null) 
 				{
 					accessControlLogin.CurrentUserName = "Lornevia";  // dummy
@@ -528,11 +528,11 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 		}
 
 		// log out of ra (no ref. to currentTranseceiver)
-		private void Logout(CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication application) 
+		private void Logout(IRemoteApplication application) 
 		{
 			try 
 			{
-				CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplicationAccessControl accessControlLogout = application as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplicationAccessControl;
+				IRemoteApplicationAccessControl accessControlLogout = application as IRemoteApplicationAccessControl;
 				if (accessControlLogout != null) 
 				{
 					UpdateControlState(false,true);
@@ -593,7 +593,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 
 		public void NotifyApplicationConnected(object pIUnkApp)
 		{
-			UpdateListViewEntry(pIUnkApp as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication);
+			UpdateListViewEntry(pIUnkApp as IRemoteApplication);
 			// The detail panel is refreshed only when the event is about the active source.
 			if (object.ReferenceEquals(currentSelectedTranseceiver, pIUnkApp))
 				UpdateCurrentTransceiver();
@@ -619,7 +619,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 
 		public void NotifyApplicationDisconnected(object pIUnkApp)
 		{
-			UpdateListViewEntry(pIUnkApp as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication);
+			UpdateListViewEntry(pIUnkApp as IRemoteApplication);
 			if (object.ReferenceEquals(currentSelectedTranseceiver, pIUnkApp))
 				UpdateCurrentTransceiver();
 		}
@@ -645,7 +645,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 				// Reset so the selection handler no longer treats a login as in progress.
 				loginOperationID = 0;
 
-				CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication ra = obj as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication;
+				IRemoteApplication ra = obj as IRemoteApplication;
 				bool loggedIn = false;
 				if (ra != null && (object)ra == (object)currentSelectedTranseceiver) 
 				{
@@ -654,7 +654,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 
 				UpdateControlState(loggedIn,false);
 
-				UpdateListViewEntry(obj as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication);
+				UpdateListViewEntry(obj as IRemoteApplication);
 			} 
 			else if(opID == logoutOperationID) 
 			{
@@ -669,7 +669,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 			{
 				// UpdateListViewEntry returns early when obj is no remote application.
 				UpdateControlState(false,false);
-				UpdateListViewEntry(obj as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication);
+				UpdateListViewEntry(obj as IRemoteApplication);
 				if (info != null) 
 				{
 					labelStatusInfo.Text += info;
@@ -684,7 +684,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 				{
 					dataSourceManager.SetActiveDataSourceEx(applicationType, currentSelectedTranseceiver);
 					dataSourceManager.SetActiveDataSourceInfo(applicationType, currentSelectedTranseceiver.UniqueName);
-					CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplicationAccessControl2 ac2 = currentSelectedTranseceiver as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplicationAccessControl2;
+					IRemoteApplicationAccessControl2 ac2 = currentSelectedTranseceiver as IRemoteApplicationAccessControl2;
 					if(ac2 != null)
 					{
 						ac2.AutoConnect = 1;
@@ -695,7 +695,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 			else if(opID == logoutOperationID) 
 			{
 				UpdateControlState(false,false);
-				UpdateListViewEntry(obj as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication);
+				UpdateListViewEntry(obj as IRemoteApplication);
 				logoutOperationID = 0;
 			}
 		}
@@ -712,7 +712,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 			{
 				object obj;
 				dataSourceManager.GetActiveDataSourceEx(applicationType, out obj);
-				currentSelectedTranseceiver = obj as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication;
+				currentSelectedTranseceiver = obj as IRemoteApplication;
 				if (currentSelectedTranseceiver != null) 
 				{
 					PopulateListView();
@@ -730,19 +730,19 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 		{
 			// No row chosen, or the active source chosen again, changes nothing. A stopped choice is
 			// refused below and keeps the active source.
-			CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication previous = this.currentSelectedTranseceiver;
+			IRemoteApplication previous = this.currentSelectedTranseceiver;
 			if (this.GetSelectedItem() == null || object.ReferenceEquals(this.GetSelectedItem(), previous))
 				return true;
 			if (this.currentSelectedTranseceiver != null && IsApplicationRunning(this.GetSelectedItem())) 
 			{
 				// Captured before the field is replaced below, so the old source is the one logged
 				// out.
-				CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplication ra = this.currentSelectedTranseceiver;
+				IRemoteApplication ra = this.currentSelectedTranseceiver;
 				// The stored source and name are cleared and AutoConnect turned off before logging
 				// out of the old source.
 				dataSourceManager.SetActiveDataSourceEx(applicationType, null);
 				dataSourceManager.SetActiveDataSourceInfo(applicationType, "");
-				CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplicationAccessControl2 ac2 = currentSelectedTranseceiver as CommonAndInterfaces.Interop.RemoteCommandManagement.IRemoteApplicationAccessControl2;
+				IRemoteApplicationAccessControl2 ac2 = currentSelectedTranseceiver as IRemoteApplicationAccessControl2;
 				if(ac2 != null)
 				{
 					ac2.AutoConnect = 0;
