@@ -23,7 +23,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 		/// <summary>
 		/// The saved active data source. The list marks it in green with a "* " prefix.
 		/// </summary>
-		private IRemoteApplication currentSelectedTranseceiver;
+		private IRemoteApplication activeTransceiver;
 		private DataSourceManager dataSourceManager;
 
 		/// <summary>
@@ -290,7 +290,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 			object obj;
 			dataSourceManager.GetActiveDataSourceEx(applicationType, out obj);
 			if (obj != null) 
-				currentSelectedTranseceiver = obj as IRemoteApplication;
+				activeTransceiver = obj as IRemoteApplication;
 			
 		}
 
@@ -309,13 +309,13 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 			// Read again here because the active source can change between AcquireServices and
 			// activation.
 			dataSourceManager.GetActiveDataSourceEx(applicationType, out obj);
-			currentSelectedTranseceiver = obj as IRemoteApplication;
+			activeTransceiver = obj as IRemoteApplication;
 			UpdateCurrentTransceiver();
-			UpdateListViewEntry(currentSelectedTranseceiver);
+			UpdateListViewEntry(activeTransceiver);
 			// With no row selected, UpdateControlState may not have run, so Apply just follows
 			// whether an active source exists.
 			if(GetSelectedItem() == null)
-				ButtonApply.Enabled = currentSelectedTranseceiver != null;
+				ButtonApply.Enabled = activeTransceiver != null;
 			return true;
 		}
 
@@ -334,7 +334,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 				item.Tag = null; // remove reference to com-objects
 			}
 			remoteApplicationManager = null;
-			currentSelectedTranseceiver = null;
+			activeTransceiver = null;
 			dataSourceManager = null;
 		}
 
@@ -373,7 +373,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 						item.SubItems.Add(ra.HostName);
 						item.SubItems.Add(ra.IsLoggedIn == 1 ? "yes" : "no");
 						item.Tag = ra;
-						if (object.ReferenceEquals(ra,currentSelectedTranseceiver)) 
+						if (object.ReferenceEquals(ra,activeTransceiver)) 
 						{
 							item.ForeColor = Color.Green; // highlight selected active transceivers
 							item.Text = "* " + item.Text;
@@ -421,7 +421,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 					// Index 4 is the login column: the text is 0, then description, IP and host
 					// name.
 					listViewTransceivers.Items[i].SubItems[4].Text = (ra.IsLoggedIn == 1 ? "yes" : "no");
-					if (object.ReferenceEquals(ra,currentSelectedTranseceiver)) 
+					if (object.ReferenceEquals(ra,activeTransceiver)) 
 					{
 						listViewTransceivers.Items[i].ForeColor = Color.Green;
 						// Text is rebuilt from ApplicationName so the "* " prefix never stacks.
@@ -461,7 +461,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 			// source (including both being null).
 			if (operationInProgress)
 				ButtonApply.Enabled = false;
-			else if (object.ReferenceEquals(currentRemoteApplication, currentSelectedTranseceiver))
+			else if (object.ReferenceEquals(currentRemoteApplication, activeTransceiver))
 				ButtonApply.Enabled = false;
 			else
 				ButtonApply.Enabled = true;
@@ -527,7 +527,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 
 		}
 
-		// log out of ra (no ref. to currentTranseceiver)
+		// log out of application (no ref. to activeTransceiver)
 		private void Logout(IRemoteApplication application) 
 		{
 			try 
@@ -559,11 +559,11 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 			string status;
 			string ipAndHost;
 
-			if (currentSelectedTranseceiver != null) 
+			if (activeTransceiver != null) 
 			{
-				name = currentSelectedTranseceiver.UniqueName;
-				status = currentSelectedTranseceiver.IsLoggedIn != 0 ? "Logged in": "Not logged in";
-				ipAndHost = currentSelectedTranseceiver.RemoteIP + " (" +  currentSelectedTranseceiver.HostName + ")";
+				name = activeTransceiver.UniqueName;
+				status = activeTransceiver.IsLoggedIn != 0 ? "Logged in": "Not logged in";
+				ipAndHost = activeTransceiver.RemoteIP + " (" +  activeTransceiver.HostName + ")";
 			} 
 			else 
 			{
@@ -595,7 +595,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 		{
 			UpdateListViewEntry(pIUnkApp as IRemoteApplication);
 			// The detail panel is refreshed only when the event is about the active source.
-			if (object.ReferenceEquals(currentSelectedTranseceiver, pIUnkApp))
+			if (object.ReferenceEquals(activeTransceiver, pIUnkApp))
 				UpdateCurrentTransceiver();
 		}
 
@@ -620,7 +620,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 		public void NotifyApplicationDisconnected(object pIUnkApp)
 		{
 			UpdateListViewEntry(pIUnkApp as IRemoteApplication);
-			if (object.ReferenceEquals(currentSelectedTranseceiver, pIUnkApp))
+			if (object.ReferenceEquals(activeTransceiver, pIUnkApp))
 				UpdateCurrentTransceiver();
 		}
 
@@ -647,9 +647,9 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 
 				IRemoteApplication ra = obj as IRemoteApplication;
 				bool loggedIn = false;
-				if (ra != null && (object)ra == (object)currentSelectedTranseceiver) 
+				if (ra != null && (object)ra == (object)activeTransceiver) 
 				{
-					loggedIn = (currentSelectedTranseceiver.IsLoggedIn == 1);
+					loggedIn = (activeTransceiver.IsLoggedIn == 1);
 				}
 
 				UpdateControlState(loggedIn,false);
@@ -680,11 +680,11 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 				// UpdateCurrentTransceiver show something when the object cannot be obtained.
 				// Only a successful login of a chosen transceiver is stored; the Log in button
 				// alone chooses none.
-				if (lResult == 0 && currentSelectedTranseceiver != null)
+				if (lResult == 0 && activeTransceiver != null)
 				{
-					dataSourceManager.SetActiveDataSourceEx(applicationType, currentSelectedTranseceiver);
-					dataSourceManager.SetActiveDataSourceInfo(applicationType, currentSelectedTranseceiver.UniqueName);
-					IRemoteApplicationAccessControl2 ac2 = currentSelectedTranseceiver as IRemoteApplicationAccessControl2;
+					dataSourceManager.SetActiveDataSourceEx(applicationType, activeTransceiver);
+					dataSourceManager.SetActiveDataSourceInfo(applicationType, activeTransceiver.UniqueName);
+					IRemoteApplicationAccessControl2 ac2 = activeTransceiver as IRemoteApplicationAccessControl2;
 					if(ac2 != null)
 					{
 						ac2.AutoConnect = 1;
@@ -708,12 +708,12 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 		{
 			// A new active source is adopted only while this form has none. Otherwise the
 			// notification is ignored.
-			if (currentSelectedTranseceiver == null)
+			if (activeTransceiver == null)
 			{
 				object obj;
 				dataSourceManager.GetActiveDataSourceEx(applicationType, out obj);
-				currentSelectedTranseceiver = obj as IRemoteApplication;
-				if (currentSelectedTranseceiver != null) 
+				activeTransceiver = obj as IRemoteApplication;
+				if (activeTransceiver != null) 
 				{
 					PopulateListView();
 					UpdateCurrentTransceiver();
@@ -730,19 +730,19 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 		{
 			// No row chosen, or the active source chosen again, changes nothing. A stopped choice is
 			// refused below and keeps the active source.
-			IRemoteApplication previous = this.currentSelectedTranseceiver;
+			IRemoteApplication previous = this.activeTransceiver;
 			if (this.GetSelectedItem() == null || object.ReferenceEquals(this.GetSelectedItem(), previous))
 				return true;
-			if (this.currentSelectedTranseceiver != null && IsApplicationRunning(this.GetSelectedItem())) 
+			if (this.activeTransceiver != null && IsApplicationRunning(this.GetSelectedItem())) 
 			{
 				// Captured before the field is replaced below, so the old source is the one logged
 				// out.
-				IRemoteApplication ra = this.currentSelectedTranseceiver;
+				IRemoteApplication ra = this.activeTransceiver;
 				// The stored source and name are cleared and AutoConnect turned off before logging
 				// out of the old source.
 				dataSourceManager.SetActiveDataSourceEx(applicationType, null);
 				dataSourceManager.SetActiveDataSourceInfo(applicationType, "");
-				IRemoteApplicationAccessControl2 ac2 = currentSelectedTranseceiver as IRemoteApplicationAccessControl2;
+				IRemoteApplicationAccessControl2 ac2 = activeTransceiver as IRemoteApplicationAccessControl2;
 				if(ac2 != null)
 				{
 					ac2.AutoConnect = 0;
@@ -750,15 +750,15 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 				Logout(ra);
 			}
 			// Login and logout are asynchronous. Separate ids let both be pending at once.
-			currentSelectedTranseceiver = this.GetSelectedItem();
-			if(IsApplicationRunning(currentSelectedTranseceiver))
+			activeTransceiver = this.GetSelectedItem();
+			if(IsApplicationRunning(activeTransceiver))
 			{
 				UpdateCurrentTransceiver();
 				Login();
 			}
 			else
 			{
-				currentSelectedTranseceiver = previous;
+				activeTransceiver = previous;
 				UpdateCurrentTransceiver();
 				MessageBox.Show("The selected transceiver is not running", "Transceiver selection rejected");
 			}

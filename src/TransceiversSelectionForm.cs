@@ -23,9 +23,9 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
         private IRemoteApplicationManager remoteApplicationManager;
 
         /// <summary>
-        /// Last selected transceiver (remote application)
+        /// Active transceiver (remote application): the active data source of applicationType
         /// </summary>
-        private IRemoteApplication currentSelectedTranseceiver;
+        private IRemoteApplication activeTransceiver;
 
         /// <summary>
         /// Data source manager, used to get and set dta sources
@@ -334,14 +334,14 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
             Object activeDataSource;
             dataSourceManager.GetActiveDataSourceEx(applicationType, out activeDataSource);
             // Null when no active source exists or the active source is not an IRemoteApplication.
-            currentSelectedTranseceiver = activeDataSource as IRemoteApplication;
+            activeTransceiver = activeDataSource as IRemoteApplication;
  
             UpdateCurrentTransceiver();
-            UpdateListViewEntry(currentSelectedTranseceiver);
+            UpdateListViewEntry(activeTransceiver);
 
             // When nothing is selected, Apply is enabled only if an active source exists.
             if (GetSelectedItem() == null)
-                ButtonApply.Enabled = currentSelectedTranseceiver != null;
+                ButtonApply.Enabled = activeTransceiver != null;
 
             return true;
         }
@@ -364,7 +364,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
                 item.Tag = null;
 
             remoteApplicationManager = null; 
-            currentSelectedTranseceiver = null;
+            activeTransceiver = null;
             dataSourceManager = null;
         }
 
@@ -472,7 +472,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
                     listViewTransceivers.Items[i].SubItems[5].Text = 
                         ra.IsLoggedIn == 1 ? "yes" : "no";
 
-                    if (object.ReferenceEquals(ra, currentSelectedTranseceiver))
+                    if (object.ReferenceEquals(ra, activeTransceiver))
                     {
                         listViewTransceivers.Items[i].ForeColor = Color.Green;
                         listViewTransceivers.Items[i].Text = "* " + ra.ApplicationName;
@@ -495,12 +495,12 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
                 }
             }
 
-            var isTranseiverLoggedIn = false;
+            var isTransceiverLoggedIn = false;
             // The logged-in state is read only when ra is the selected row.
             if (ra == currentRemoteApplication)
-                isTranseiverLoggedIn = currentRemoteApplication.IsLoggedIn == 1;
+                isTransceiverLoggedIn = currentRemoteApplication.IsLoggedIn == 1;
 
-            UpdateControlState(isTranseiverLoggedIn, false);
+            UpdateControlState(isTransceiverLoggedIn, false);
         }
 
 		/// <summary>
@@ -513,7 +513,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
             // being null.
             if (operationInProgress)
                 ButtonApply.Enabled = false;
-            else if (object.ReferenceEquals(currentRemoteApplication, currentSelectedTranseceiver))
+            else if (object.ReferenceEquals(currentRemoteApplication, activeTransceiver))
                 ButtonApply.Enabled = false;
             else
                 ButtonApply.Enabled = true;
@@ -615,12 +615,12 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
             string status;
             string ip;
 
-            if (currentSelectedTranseceiver != null)
+            if (activeTransceiver != null)
             {
-                name = currentSelectedTranseceiver.UniqueName;
+                name = activeTransceiver.UniqueName;
                 // Any non-zero value counts as logged in here.
-                status = currentSelectedTranseceiver.IsLoggedIn != 0 ? "Logged in" : "Not logged in";
-                ip = currentSelectedTranseceiver.RemoteIP + " (" + currentSelectedTranseceiver.HostName + ")";
+                status = activeTransceiver.IsLoggedIn != 0 ? "Logged in" : "Not logged in";
+                ip = activeTransceiver.RemoteIP + " (" + activeTransceiver.HostName + ")";
             }
             else
             {
@@ -665,7 +665,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 
             // Compared by reference, so only the same object as the active transceiver refreshes
             // the group box.
-            if (object.ReferenceEquals(currentSelectedTranseceiver, pIUnkApp))
+            if (object.ReferenceEquals(activeTransceiver, pIUnkApp))
                 UpdateCurrentTransceiver();
         }
 
@@ -706,7 +706,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
         {
             UpdateListViewEntry(pIUnkApp as IRemoteApplication);
 
-            if (object.ReferenceEquals(currentSelectedTranseceiver, pIUnkApp))
+            if (object.ReferenceEquals(activeTransceiver, pIUnkApp))
                 UpdateCurrentTransceiver();
         }
 
@@ -741,8 +741,8 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
                 // obj was a textsource so this check was extended.
                 var testApp = obj as IRemoteApplication;
                 var isTransceiverLoggedIn = false;
-                if (testApp != null && testApp == currentSelectedTranseceiver)
-                    isTransceiverLoggedIn = currentSelectedTranseceiver.IsLoggedIn == 1;
+                if (testApp != null && testApp == activeTransceiver)
+                    isTransceiverLoggedIn = activeTransceiver.IsLoggedIn == 1;
 
 
                 UpdateControlState(isTransceiverLoggedIn, false);
@@ -775,12 +775,12 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
                 // The data source becomes active only after the remote application reports that
                 // login has succeeded, not when OK or Apply is pressed. The Log in button alone
                 // chooses none.
-                if (lResult == 0 && currentSelectedTranseceiver != null)
+                if (lResult == 0 && activeTransceiver != null)
                 {
-                    dataSourceManager.SetActiveDataSourceEx(applicationType, currentSelectedTranseceiver);
-                    dataSourceManager.SetActiveDataSourceInfo(applicationType, currentSelectedTranseceiver.UniqueName);
+                    dataSourceManager.SetActiveDataSourceEx(applicationType, activeTransceiver);
+                    dataSourceManager.SetActiveDataSourceInfo(applicationType, activeTransceiver.UniqueName);
 
-                    var accessControl = currentSelectedTranseceiver as IRemoteApplicationAccessControl2;
+                    var accessControl = activeTransceiver as IRemoteApplicationAccessControl2;
                     if (accessControl != null)
                         accessControl.AutoConnect = 1;
                 }
@@ -815,14 +815,14 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
         {
 			// The first time this notification is received after processing start, we update the 
 			// current transceiver
-            if (currentSelectedTranseceiver == null)
+            if (activeTransceiver == null)
             {
                 Object activeSource;
                 dataSourceManager.GetActiveDataSourceEx(applicationType, out activeSource);
-                currentSelectedTranseceiver = activeSource as IRemoteApplication;
+                activeTransceiver = activeSource as IRemoteApplication;
 
                 // Set the user selected transceiver, if it is around
-                if (currentSelectedTranseceiver != null)
+                if (activeTransceiver != null)
                 {
                     PopulateListView();
                     UpdateCurrentTransceiver();
@@ -846,36 +846,36 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
         {
             // No row chosen, or the active source chosen again, changes nothing. A stopped choice
             // is refused below and keeps the active source.
-            var previous = currentSelectedTranseceiver;
+            var previous = activeTransceiver;
             if (GetSelectedItem() == null || object.ReferenceEquals(GetSelectedItem(), previous))
                 return true;
-            if (currentSelectedTranseceiver != null && IsApplicationRunning(GetSelectedItem()))
+            if (activeTransceiver != null && IsApplicationRunning(GetSelectedItem()))
             {
-                var logoutApp = currentSelectedTranseceiver;
+                var logoutApp = activeTransceiver;
 
                 // The active source for applicationType is cleared here and is set again only when
                 // the new login finishes. Until then no source is active for this type.
                 dataSourceManager.SetActiveDataSourceEx(applicationType, null);
                 dataSourceManager.SetActiveDataSourceInfo(applicationType, "");
 
-                var accessControl = currentSelectedTranseceiver as IRemoteApplicationAccessControl2;
+                var accessControl = activeTransceiver as IRemoteApplicationAccessControl2;
                 if (accessControl != null)
                     accessControl.AutoConnect = 0;
 
                 Logout(logoutApp);
             }
 
-            currentSelectedTranseceiver = GetSelectedItem();
-            if (IsApplicationRunning(currentSelectedTranseceiver))
+            activeTransceiver = GetSelectedItem();
+            if (IsApplicationRunning(activeTransceiver))
             {
                 UpdateCurrentTransceiver();
                 // Login acts on currentRemoteApplication (the row last selected) and not on
-                // currentSelectedTranseceiver. The two normally refer to the same row here.
+                // activeTransceiver. The two normally refer to the same row here.
                 Login();
             }
             else
             {
-                currentSelectedTranseceiver = previous;
+                activeTransceiver = previous;
                 UpdateCurrentTransceiver();
                 MessageBox.Show("The selected transceiver is not running",
                                 "Transceiver selection rejected");
@@ -930,11 +930,10 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
                 UpdateControlState(false, false);
             }
 
-            // currentSelectedTranseceiver is reread as the active source of the now-current type.
-            // It holds the active source, not the clicked row.
+            // activeTransceiver is reread as the active source of the now-current type.
             Object activeSource;
             dataSourceManager.GetActiveDataSourceEx(applicationType, out activeSource);
-            currentSelectedTranseceiver = activeSource as IRemoteApplication;
+            activeTransceiver = activeSource as IRemoteApplication;
             UpdateCurrentTransceiver();
         }
 
