@@ -50,7 +50,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
         /// <summary>
         /// Type of remote application we are searching for
         /// </summary>
-        private string applicationType = SmsBeamFormerApplicationType;
+        private string applicationType = ShhBeamFormerApplicationType;
 
 
         /// <summary>
@@ -946,6 +946,6 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
         /// <summary>
         /// Used as the application type when no string parameter is passed.
         /// </summary>
-        private static string SmsBeamFormerApplicationType = "SHH BeamFormer";
+        private static string ShhBeamFormerApplicationType = "SHH BeamFormer";
     }
 }
