@@ -56,7 +56,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
       textUserName.Text = currentUserName;
       textPassword.Text = currentPassword;
 
-      checkBoxAutoLogin.Checked = (autoL == 0 ? false : true);
+      checkBoxAutoLogin.Checked = autoL != 0;
 
       // The parameterless constructor leaves helpManager null, so the Help button works only with
       // this constructor.
