@@ -446,7 +446,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 
 			// Login state counts only when ra is also the row selected in the list. Otherwise it
 			// is reported as not logged in.
-			if (((object)ra == (object)currentRemoteApplication)) 
+			if (ra == currentRemoteApplication)
 			{
 				loggedIn = (currentRemoteApplication.IsLoggedIn == 1);
 			}
@@ -506,12 +506,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 					accessControlLogin.CurrentUserName = "Lornevia";  // dummy
 					accessControlLogin.Password = "";
 
-					string uniqueName = "";
-					if (currentRemoteApplication != null) 
-					{
-						uniqueName = currentRemoteApplication.UniqueName;
-					}
-					labelStatusInfo.Text = "Logging in to " + uniqueName + " ";
+					labelStatusInfo.Text = "Logging in to " + currentRemoteApplication.UniqueName + " ";
 					// Controls are disabled before the call because the result arrives later
 					// through the IAsyncOperationSink callbacks.
 					UpdateControlState(false,true);
@@ -536,12 +531,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 				if (accessControlLogout != null) 
 				{
 					UpdateControlState(false,true);
-					string uniqueName = "";
-					if (application != null) 
-					{
-						uniqueName = application.UniqueName;
-					}
-					labelStatusInfo.Text = "Logging out of " + uniqueName + " ";
+					labelStatusInfo.Text = "Logging out of " + application.UniqueName + " ";
 					accessControlLogout.Logout(this,ref logoutOperationID);
 				}
 			} 
@@ -647,14 +637,14 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 
 				IRemoteApplication ra = obj as IRemoteApplication;
 				bool loggedIn = false;
-				if (ra != null && (object)ra == (object)activeTransceiver) 
+				if (ra != null && ra == activeTransceiver)
 				{
 					loggedIn = (activeTransceiver.IsLoggedIn == 1);
 				}
 
 				UpdateControlState(loggedIn,false);
 
-				UpdateListViewEntry(obj as IRemoteApplication);
+				UpdateListViewEntry(ra);
 			} 
 			else if(opID == logoutOperationID) 
 			{
@@ -735,9 +725,6 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 				return true;
 			if (this.activeTransceiver != null && IsApplicationRunning(this.GetSelectedItem())) 
 			{
-				// Captured before the field is replaced below, so the old source is the one logged
-				// out.
-				IRemoteApplication ra = this.activeTransceiver;
 				// The stored source and name are cleared and AutoConnect turned off before logging
 				// out of the old source.
 				dataSourceManager.SetActiveDataSourceEx(applicationType, null);
@@ -747,7 +734,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 				{
 					ac2.AutoConnect = 0;
 				}
-				Logout(ra);
+				Logout(activeTransceiver);
 			}
 			// Login and logout are asynchronous. Separate ids let both be pending at once.
 			activeTransceiver = this.GetSelectedItem();

@@ -449,7 +449,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
 
             var ra3 = ra as IRemoteApplication3;
             if (ra3 != null)
-                isRunning = !(ra3.IsRunning == 0);
+                isRunning = ra3.IsRunning != 0;
 
             return isRunning;
         }
@@ -559,10 +559,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
                 {
                     accessControl.CurrentUserName = "Lornevia";
                     accessControl.Password = "";
-                    var remoteAppName = "";
-                    if (currentRemoteApplication != null)
-                        remoteAppName = currentRemoteApplication.UniqueName;
-                    labelStatusInfo.Text = "Logging in to " + remoteAppName + " ";
+                    labelStatusInfo.Text = "Logging in to " + currentRemoteApplication.UniqueName + " ";
                     // Apply and OK are disabled before the asynchronous login starts, so a second
                     // login cannot be started from them.
                     UpdateControlState(false, true);
@@ -591,10 +588,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
                 {
                     // Apply and OK are disabled before the asynchronous logout starts.
                     UpdateControlState(false, true);
-                    var remoteAppName = "";
-                    if (application != null)
-                        remoteAppName = application.UniqueName;
-                    labelStatusInfo.Text = "Logging out of " + remoteAppName + " ";
+                    labelStatusInfo.Text = "Logging out of " + application.UniqueName + " ";
                     accessControl.Logout(this, ref logoutOperationID);
                 }
             }
@@ -739,14 +733,14 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
                 loginOperationID = 0;
                 // This should really be iRemoteApplication, but with the current implemantation of login
                 // obj was a textsource so this check was extended.
-                var testApp = obj as IRemoteApplication;
+                var application = obj as IRemoteApplication;
                 var isTransceiverLoggedIn = false;
-                if (testApp != null && testApp == activeTransceiver)
+                if (application != null && application == activeTransceiver)
                     isTransceiverLoggedIn = activeTransceiver.IsLoggedIn == 1;
 
 
                 UpdateControlState(isTransceiverLoggedIn, false);
-                UpdateListViewEntry(obj as IRemoteApplication);
+                UpdateListViewEntry(application);
             }
             else if (opID == logoutOperationID)
             {
@@ -851,8 +845,6 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
                 return true;
             if (activeTransceiver != null && IsApplicationRunning(GetSelectedItem()))
             {
-                var logoutApp = activeTransceiver;
-
                 // The active source for applicationType is cleared here and is set again only when
                 // the new login finishes. Until then no source is active for this type.
                 dataSourceManager.SetActiveDataSourceEx(applicationType, null);
@@ -862,7 +854,7 @@ namespace Lornevia.RemotingServices.RemoteClientMMI
                 if (accessControl != null)
                     accessControl.AutoConnect = 0;
 
-                Logout(logoutApp);
+                Logout(activeTransceiver);
             }
 
             activeTransceiver = GetSelectedItem();
